@@ -1,0 +1,351 @@
+using System;
+using System.Collections.Generic;
+using InTheHand.Net.Sockets;
+using InTheHand.Net;
+using InTheHand.Net.Bluetooth;
+using System.Threading;
+using Com;
+using DeviceLibrary;
+
+namespace WinBTP
+{
+    class clsBtConnectionPrintReceived : EventArgs
+    {
+        internal byte[] buffer { get; set; }
+
+        internal clsBtConnectionPrintReceived(byte[] buffer)
+        {
+            this.buffer = buffer;
+        }
+    }
+
+    class clsBtConnectionStatus : EventArgs
+    {
+        internal btConnectionStatus cnnStatus;
+
+        internal clsBtConnectionStatus(btConnectionStatus cnnStatus)
+        {
+            this.cnnStatus = cnnStatus;
+        }
+    }
+
+    /// <summary>
+    /// Runs one Bluetooth link on a background thread. It pairs, connects, answers device frames,
+    /// and raises OnPrint with the print data it has collected.
+    /// </summary>
+    class clsConnectionHandler
+    {
+        public string address = string.Empty;
+        private DateTime lastCommand = DateTime.Now;
+
+        internal event onPrintReceivedHandler OnPrint;
+        internal event onConnectionHandler OnConnection;
+
+        private DateTime beginConnect = DateTime.Now;
+
+        BluetoothClient bc = new BluetoothClient();
+
+        private bool isTimedOut(int sec, DateTime din)
+        {
+            return din.AddSeconds(sec).CompareTo(DateTime.Now) < 0;
+        }
+        /// <summary>
+        /// Reading this property has a side effect: a connect that has been running for over 30 s
+        /// since beginConnect has its listener thread aborted.
+        /// </summary>
+        public bool isIdle
+        {
+            get
+            {
+                if (status == btConnectionStatus.Connecting)
+                {
+                    if (isTimedOut(30, beginConnect))
+                    {
+                        try
+                        {
+                            listener.Abort();
+                        }
+                        catch (Exception)
+                        {
+                            
+                        }
+                    }
+                }
+                return status == btConnectionStatus.Disconnected || status == btConnectionStatus.idle || status == btConnectionStatus.ConnectionError;
+            }
+        }
+        public clsConnectionHandler()
+        {
+        }
+
+
+        InTheHand.Net.BluetoothAddress ba;
+        InTheHand.Net.BluetoothEndPoint ep;
+        private Thread listener;
+        private bool isBusy = false;
+        
+        private void HandleRequests(Object that, BluetoothWin32AuthenticationEventArgs e)
+        {
+            // Only pairing requests from the address being connected are confirmed; any other
+            // device is refused.
+            e.Confirm = ba != null && e.Device != null && ba.Equals(e.Device.DeviceAddress);
+        }
+        public btConnectionStatus status;
+        private bool exit;
+
+        /// <summary>
+        /// Raised on the calling thread, usually the listener thread, so handlers that touch
+        /// controls must marshal to the UI thread.
+        /// </summary>
+        private void ReportStatus(btConnectionStatus status)
+        {
+            this.status = status;
+            if (this.OnConnection != null)
+            {
+                this.OnConnection(new clsBtConnectionStatus(status));
+            }
+
+        }
+        /// <summary>
+        /// Reports idle only if the listener thread is still alive; otherwise only the exit flag is
+        /// set.
+        /// </summary>
+        public void stop()
+        {
+            exit = true;
+            if (listener != null)
+            {
+
+                if (listener.IsAlive)
+                {
+                    bc.Close();
+                    bc.Dispose();
+                    listener.Abort();
+                    ReportStatus(btConnectionStatus.idle);
+                }
+
+            }
+        }
+        /// <summary>
+        /// Ignored while a connect is in progress. The old client is closed and disposed here, and
+        /// listenConnection creates the new one.
+        /// </summary>
+        public void connect(string Address)
+        {
+            if (status == btConnectionStatus.Connecting)
+                return;
+            else
+                address = Address;
+
+            exit = false;
+
+            try
+            {
+                bc.Close();
+            }
+            catch (Exception)
+            { }
+
+            try
+            {
+                bc.Dispose();
+            }
+            catch
+            { }
+
+            try
+            {
+
+
+                ThreadStart job = new ThreadStart(listenConnection);
+                listener = new Thread(job);
+                listener.IsBackground = true;
+                listener.Start();
+                
+
+                
+            }
+            catch (Exception ex)
+            {
+                clsLogger.Log(LogArea.DEVICE, LogType.CRITICAL, ex, "Unable to init bluetooth");
+                ReportStatus(btConnectionStatus.ConnectionError);
+            }
+
+        }
+        public bool isConnected
+        {
+            get
+            {
+                return bc != null && bc.Connected;
+            }
+        }
+
+
+
+        void listenConnection()
+        {
+            try
+            {
+                bc = new BluetoothClient();
+                ba = BluetoothAddress.Parse(address);
+                bc.Authenticate = false;
+                ep = new BluetoothEndPoint(ba, BluetoothService.SerialPort);
+                // The fixed channel 1 is used instead of looking up the serial port service.
+                ep.Port = 1;
+
+                // Fixed PIN, with HandleRequests confirming requests from the target address.
+                // Failures in this setup block are ignored, and the connect below still runs.
+                bc.SetPin("0000");
+                new BluetoothWin32Authentication(HandleRequests);
+                BluetoothSecurity.PairRequest(ba, null);
+            }
+            catch (Exception)
+            {
+            }
+            try
+            {
+                ReportStatus(btConnectionStatus.Connecting);
+                // isIdle measures its 30 s connect timeout from this moment.
+                beginConnect = DateTime.Now;
+                bc.Connect(ep);
+            }
+            catch (Exception e)
+            {
+                ReportStatus(btConnectionStatus.ConnectionError);
+                clsLogger.Log(LogArea.DEVICE, LogType.CRITICAL, e, "Unable to connect");
+                return;
+            }
+            try
+            {
+
+                System.Net.Sockets.NetworkStream stream = bc.GetStream();
+                FastCom pp = new FastCom();
+                List<byte> st = new List<byte>();
+                // st starts with 2000 zero bytes. They stay at the front of the first print unless
+                // a DUMMYREQUEST or RESET clears st first.
+                byte[] nb = new byte[2000];
+                st.AddRange(nb);
+                List<byte> lt = new List<byte>();
+                List<byte> pt = new List<byte>();
+                // lt is the one-byte zero payload sent with the ACK for SAVEDATA; pt is the empty
+                // payload used for every other reply.
+                lt.Add(0);
+                bool cnt = true;
+                while (cnt)
+                {
+
+                    isBusy = true;
+
+                    Thread.Sleep(0);
+                    System.Console.WriteLine("listening {0} ");
+                    // The loop only yields with Sleep(0), so Listening is reported, and
+                    // OnConnection raised, on every pass.
+                    ReportStatus(btConnectionStatus.Listening);
+                    bool reply = false;
+                    bc.GetRemoteMachineName(ba); 
+                    // After 10 s without a valid frame, a RESET frame is sent. A failed write here
+                    // ends the loop and reports Disconnected.
+                    if (isTimedOut(10, lastCommand))
+                    {
+                        lastCommand = DateTime.Now;
+                        if (!pp.Put_ComFast(stream, FastCom.CMDSERV_RESET, ref pt))
+                        {
+                            cnt = false;
+                            ReportStatus(btConnectionStatus.Disconnected);
+                            break;
+                        }
+                        
+                    }
+
+                    // Get_ComFast is entered only when bytes are waiting, so an idle link does not
+                    // sit through its 3 s wait.
+                    if (bc.Available > 0)
+                    {
+
+                        if (pp.Get_ComFast(stream))
+                        {
+                            lastCommand = DateTime.Now;
+
+                            switch (pp.Command)
+                            {
+
+                                // Echoed back with an empty payload, and any data collected so far
+                                // is discarded.
+                                case FastCom.CMDSERV_DUMMYREQUEST:
+                                    st.Clear();
+                                    pp.Put_ComFast(stream, FastCom.CMDSERV_DUMMYREQUEST, ref pt);
+                                    Console.WriteLine("Received");
+                                    
+                                    break;
+                                case FastCom.CMDSERV_RESET:
+                                    st.Clear();
+                                    
+                                    reply = true;
+                                    break;
+                                // Blocks are appended, and data builds up across blocks until
+                                // SAVEDATA.
+                                case FastCom.CMDSERV_SENDBLOCK:
+                                    st.AddRange(pp.BuffRic.ToArray());
+                                    Console.WriteLine(st.Count);
+                                    
+                                    reply = true;
+                                    break;
+                                // Acknowledged with the one-byte payload before OnPrint runs. st
+                                // is cleared only when a handler exists and st is non-empty, so
+                                // with no subscriber the data keeps growing.
+                                case FastCom.CMDSERV_SAVEDATA:
+                                    reply = false;
+
+
+                                    pp.Put_ComFast(stream, FastCom.ACK, ref lt);
+
+                                    if (OnPrint != null)
+                                    {
+                                        if (st.Count > 0)
+                                        {
+                                            OnPrint(new clsBtConnectionPrintReceived(st.ToArray()));
+                                            st.Clear();
+                                        }
+                                    }
+
+                                    break;
+
+                                default:
+                                    reply = true;
+                                    break;
+                            }
+                            // Other commands, including unknown ones, get a frame with command ACK
+                            // and an empty payload after a 10 ms pause.
+                            if (reply)
+                            {
+                                System.Threading.Thread.Sleep(10);
+                                pp.Put_ComFast(stream, FastCom.ACK, ref pt);
+                            }
+
+                        }
+
+                    }
+
+                    if (exit)
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                clsLogger.Log(LogArea.DEVICE, LogType.CRITICAL, e, "Unable to listen");
+            }
+            finally
+            {
+                // Runs on every exit from the listen loop, including exceptions. Idle is reported
+                // afterwards even after Disconnected.
+                bc.Close();
+            }
+            // Not reached when the connect fails; that path returns early after reporting
+            // ConnectionError.
+            isBusy = false;
+            ReportStatus(btConnectionStatus.idle);
+        }
+
+
+    }
+}

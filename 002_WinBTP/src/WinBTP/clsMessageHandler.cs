@@ -1,0 +1,34 @@
+using System;
+using System.Windows.Forms;
+
+namespace WinBTP
+{
+    class clsMessageHandler
+    {
+        private delegate DialogResult ShowMessageHandler(string msg, Buttons buttons);
+        
+        private static FormMessage frm;
+        /// <summary>
+        /// Forwards to the thread that owns the previous form. Otherwise it closes that form, shows
+        /// a new one modally and returns its result.
+        /// </summary>
+        public static DialogResult ShowMessage(String msg, Buttons buttons)
+        {
+            if (frm != null && frm.InvokeRequired)
+                return (DialogResult)frm.Invoke(new ShowMessageHandler(ShowMessage), new object[] { msg, buttons });
+            else
+            {
+                if (frm != null) frm.Close();
+                
+                frm = new FormMessage();
+                frm.SetMessage(msg, buttons);
+                frm.ShowDialog();
+                return frm.DialogResult;
+            }
+        }
+
+        
+    }
+
+
+}
