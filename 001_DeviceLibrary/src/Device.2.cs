@@ -35,7 +35,11 @@ namespace DeviceLibrary
         FileIo,
         Web,
         Program,
-        Bt
+        Bt,
+        GUI,
+        Wmi,
+        Software,
+        DEVICE
     }
 
 
@@ -49,7 +53,8 @@ namespace DeviceLibrary
         /// </summary>
         Warning,
         Error,
-        Exception
+        Exception,
+        CRITICAL
     }
 
     /// <summary>

@@ -92,7 +92,7 @@ namespace WinBTP
             }
             try {
                 Text = "TSDManager " + clsDefs.version;
-                _downloadHandler = new clsWebHandler(Text, "http://update.example/update/TSDManager.xml");
+                _downloadHandler = new clsWebHandler(Text, clsDefs.AppUrl);
                 _downloadHandler.OnProgressChange += new VoidChangeHandler(_downloadHandler_OnProgressChange);
                 _downloadHandler.OnStatusChange += new VoidChangeHandler(_downloadHandler_OnStatusChange);
                 // Restart is called only after both events are attached, so the first status and
@@ -476,6 +476,8 @@ namespace WinBTP
             if (f.DialogResult == DialogResult.OK) {
                 if (f._selected != null) {
                     t_cur_printer.Text = f._selected.printerName;
+                    clsDefs.store.printer = f._selected.printerName;
+                    clsDefs.store.save();
                 }
             }
         }

@@ -1,7 +1,4 @@
 using System;
-using DeviceLibrary.UserInterface;
-using DeviceLibrary.PluginSystem;
-using DeviceLibrary.Devices;
 using DeviceLibrary;
 using ClassGetText;
 using InTheHand.Net;

@@ -129,9 +129,9 @@ namespace WinBTP.Autoupdate
                 Parameters += "\"" + h + "\" ";
                 Parameters += "\"" + date + "\" ";
                 Parameters += "\"GB\" ";
-                // The escaped backslash puts a trailing separator inside the quotes, for example
-                // "C:\App\".
-                Parameters += "\"" + path + "\\\" ";
+                // The doubled backslash puts a trailing separator inside the quotes without
+                // escaping the closing quote: "C:\App\\" reaches the updater as C:\App\.
+                Parameters += "\"" + path + "\\\\\" ";
                 Parameters += "\"" + Application.ExecutablePath + "\" ";
                 Parameters += "\"" + StripQuotes(frm) + "\" ";
                 Parameters += "\"Updater\" ";

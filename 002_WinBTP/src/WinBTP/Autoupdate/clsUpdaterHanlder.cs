@@ -19,7 +19,7 @@ namespace WinBTP.Autoupdate
                 OnStatusChange();
         }
 
-        public AppUpdaterError _error = AppUpdaterError.ErrorNone;
+        public AppUpdaterError _error = AppUpdaterError.None;
 
         private Thread _th;
         private string _frmText = string.Empty;

@@ -127,7 +127,7 @@ namespace WinBTP.Autoupdate
             // paths.
             CheckFolders();
 
-            _wk_downloadHandler.Setup("https://www.devicevendor.example/download/Software/Files/SX1000/", "SX1000-02-XX", "zip", _TempPath, _FirmwarePath);
+            _wk_downloadHandler.Setup(clsDefs.UrlDownload + clsDefs.BtpSoftware, "SX1000-02-XX", "zip", _TempPath, _FirmwarePath);
             
             _wk_downloadHandler.OnStatusChange += _downloader_OnStatusChange;
             _wk_downloadHandler.DownloadProgressEvent += _downloader_DownloadProgressEvent;
@@ -373,14 +373,14 @@ namespace WinBTP.Autoupdate
                     ReportStatus(checkStatus.PaymentCheck);
                     // The first query is made with the final flag true. It is repeated with false
                     // only after the user agrees to activate.
-                    _wk_paymentHandler.Execute("www.devicevendor.example/_touchnetredirect.php", _curCard.Serial, new byte[4], _curCard.PaymentCode, _curCard.PaymentCrc, 1, "", true);
+                    _wk_paymentHandler.Execute(clsDefs.UrlPayment, _curCard.Serial, new byte[4], _curCard.PaymentCode, _curCard.PaymentCrc, 1, "", true);
                     // A zero code is treated as a device that is not active.
                     if (_wk_paymentHandler._payment._cd == 0)
                     {
                         ReportStatus(checkStatus.PaymentCheck);
                         if (clsMessageHandler.ShowMessage(g._("Device not active do you want to activate it?"), Buttons.cmd_yesno) == DialogResult.Yes)
                         {
-                            _wk_paymentHandler.Execute("www.devicevendor.example/_touchnetredirect.php", _curCard.Serial, new byte[4], _curCard.PaymentCode, _curCard.PaymentCrc, 1, "", false);
+                            _wk_paymentHandler.Execute(clsDefs.UrlPayment, _curCard.Serial, new byte[4], _curCard.PaymentCode, _curCard.PaymentCrc, 1, "", false);
                             _execute_program = true;
                         }
                     }
