@@ -2,7 +2,7 @@
 //   usb --serial S --version V --mac M [--caption C] [--paycode HEX] [--paycrc HEX] [--index N]
 //     plugs the tool in on USB: writes disk N (first free from 1) into TSD_USB_DIR in the card
 //     layout of DeviceLibrary.Card, then stays running as the tool: when the program writes the
-//     reset block into the last sector, the tool restarts (the disk goes away for 5 s and comes
+//     reset block into the last sector, the tool restarts (the disk goes away for 12 s and comes
 //     back). Deleting the disk file unplugs it and ends the command.
 //   bt --mac M --report FILE
 //     registers M in TSD_BT_DIR, accepts the program's connection and plays the device side of
@@ -78,7 +78,7 @@ static class Program
             catch (IOException) { continue; }
             Console.WriteLine("reset block received: {0}; restarting", BitConverter.ToString(last, 0, 11));
             File.Move(disk, disk + ".off");
-            Thread.Sleep(5000);
+            Thread.Sleep(12000);
             File.Move(disk + ".off", disk);
             Console.WriteLine("back on USB");
         }
@@ -110,16 +110,16 @@ static class Program
                 {
                     Thread.Sleep(1000);
                     Send(ns, 0x10, new byte[0]);
-                    Receive(ns);
+                    Expect(ns, 0x10);
                     for (int i = 0; i < report.Length; i += 240)
                     {
                         Send(ns, 0x13, report.Skip(i).Take(240).ToArray());
-                        Receive(ns);
+                        Expect(ns, 0x00);
                     }
                     Send(ns, 0x14, new byte[0]);
-                    Receive(ns);
+                    Expect(ns, 0x00);
                     Console.WriteLine("report sent ({0} bytes)", report.Length);
-                    while (Receive(ns)) { }
+                    while (Receive(ns) >= 0) { }
                 }
                 catch (IOException) { }
                 Console.WriteLine("program disconnected");
@@ -140,11 +140,19 @@ static class Program
         Console.WriteLine("sent cmd 0x{0:X2}, {1} data bytes", cmd, data.Length);
     }
 
-    /// <summary>Program frame: STX HDR 0x00 len-hi len-lo cmd data checksum ETX. False when the link closes.</summary>
-    static bool Receive(NetworkStream ns)
+    /// <summary>Waits for the answer cmd, printing the frames (such as RESET) that come before it.</summary>
+    static void Expect(NetworkStream ns, int cmd)
+    {
+        int got;
+        while ((got = Receive(ns)) != cmd)
+            if (got == -1) throw new IOException("link closed");
+    }
+
+    /// <summary>Program frame: STX HDR 0x00 len-hi len-lo cmd data checksum ETX. Returns cmd, -1 when the link closes.</summary>
+    static int Receive(NetworkStream ns)
     {
         int b;
-        while ((b = ns.ReadByte()) != STX) if (b < 0) return false;
+        while ((b = ns.ReadByte()) != STX) if (b < 0) return -1;
         var f = new List<byte>();
         for (int i = 0; i < 5; i++) f.Add(Read(ns));
         int len = (f[2] << 8) | f[3];
@@ -152,7 +160,7 @@ static class Program
         byte chk = Read(ns), etx = Read(ns);
         bool ok = f[0] == HDR && chk == (byte)f.Sum(x => x) && etx == ETX;
         Console.WriteLine("received cmd 0x{0:X2}, {1} data bytes [{2}] {3}", f[4], len, BitConverter.ToString(f.Skip(5).ToArray()), ok ? "ok" : "BAD FRAME");
-        return true;
+        return ok ? f[4] : -2;
     }
 
     static byte Read(NetworkStream ns)

@@ -9,12 +9,12 @@ namespace WinBTP
         
         private static FormMessage frm;
         /// <summary>
-        /// Forwards to the thread that owns the previous form. Otherwise it closes that form, shows
-        /// a new one modally and returns its result.
+        /// Forwards to the thread that owns the previous form while that form still has its
+        /// window. Otherwise it closes that form, shows a new one modally and returns its result.
         /// </summary>
         public static DialogResult ShowMessage(String msg, Buttons buttons)
         {
-            if (frm != null && frm.InvokeRequired)
+            if (frm != null && frm.IsHandleCreated && frm.InvokeRequired)
                 return (DialogResult)frm.Invoke(new ShowMessageHandler(ShowMessage), new object[] { msg, buttons });
             else
             {
