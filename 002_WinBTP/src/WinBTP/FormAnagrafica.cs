@@ -60,8 +60,10 @@ namespace WinBTP
             this.p_fields.Dock = DockStyle.Top;
             this.p_fields.Height = 30 * fields.GetLength(0) + 10;
             this.p_fields.Name = "p_fields";
+            this.p_fields.RowCount = fields.GetLength(0);
             for (int i = 0; i < t_fields.Length; i++)
             {
+                this.p_fields.RowStyles.Add(new RowStyle(SizeType.Absolute, 30F));
                 Label l = new Label();
                 l.Text = g._(fields[i, 1]);
                 l.AutoSize = true;
