@@ -64,6 +64,49 @@ namespace TSDManager.Tests
             return m.Invoke(o, args);
         }
 
+        /// <summary>Starts a stand-in program of stubs/ under mono, its output collected in output.</summary>
+        public static System.Diagnostics.Process StartStub(string name, string arguments, System.Collections.Concurrent.ConcurrentQueue<string> output)
+        {
+            string dir = Path.GetDirectoryName(typeof(Support).Assembly.Location);
+            string exe = Path.GetFullPath(Path.Combine(dir, "..", "..", "..", "..", "stubs", name, "bin", "Debug", name + ".exe"));
+            var psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" " + arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            psi.EnvironmentVariables["TSD_USB_DIR"] = UsbDir;
+            psi.EnvironmentVariables["TSD_BT_DIR"] = BtDir;
+            var p = System.Diagnostics.Process.Start(psi);
+            p.OutputDataReceived += (s, e) => { if (e.Data != null) output.Enqueue(e.Data); };
+            p.BeginOutputReadLine();
+            return p;
+        }
+
+        /// <summary>A free TCP port on 127.0.0.1.</summary>
+        public static int FreePort()
+        {
+            var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>A firmware package in the .pro format that FileProBTP documents.</summary>
+        public static byte[] MakePro(string version, uint offset, byte[] pack, bool goodCrc = true)
+        {
+            byte[] head = Encoding.ASCII.GetBytes("TSDPRO\nDEVICE=B-TP 1000\nVERSION=" + version + "\nLANGUAGE=EN\nPATH=SX1000-02-XX\nPACK=" + offset + "," + pack.Length + "\nDATA\n");
+            byte[] body = new byte[head.Length + pack.Length];
+            head.CopyTo(body, 0);
+            pack.CopyTo(body, head.Length);
+            int crc = DeviceLibrary.FilePro.FileProBTP.Crc16(body, body.Length) ^ (goodCrc ? 0 : 1);
+            byte[] tail = Encoding.ASCII.GetBytes(string.Format("CRC16={0:X4}\n", crc));
+            byte[] all = new byte[body.Length + tail.Length];
+            body.CopyTo(all, 0);
+            tail.CopyTo(all, body.Length);
+            return all;
+        }
+
         public static bool WaitFor(Func<bool> condition, int seconds)
         {
             var end = DateTime.Now.AddSeconds(seconds);
