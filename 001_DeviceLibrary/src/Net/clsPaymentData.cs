@@ -64,15 +64,21 @@ namespace DeviceLibrary.Net
                 this._licences = tokens[3];
                 try
                 {
-                    // Invalid Base64 or a failing file write both land in the catch and clear the
-                    // buffer.
+                    // Invalid Base64 lands in the catch and clears the buffer.
                     this._buffer = Convert.FromBase64String(tokens[4]);
-
-                    File.WriteAllBytes("c:\\btp1000.bin", this._buffer);
                 }
                 catch (Exception)
                 {
                     this._buffer = null;
+                }
+                // The copy on disk is kept only where the path can be written; a failed write
+                // does not drop the licence.
+                try
+                {
+                    File.WriteAllBytes("c:\\btp1000.bin", this._buffer);
+                }
+                catch (Exception)
+                {
                 }
             }
         }
