@@ -26,6 +26,11 @@ namespace TSDManager.Tests
             Environment.SetEnvironmentVariable("TSD_BT_DIR", BtDir);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
             Environment.SetEnvironmentVariable("http_proxy", null);
+            // gt reads the catalogues beside the program, which under the test host is the host's folder.
+            string extra = Path.Combine(System.Windows.Forms.Application.StartupPath, "Extra");
+            Directory.CreateDirectory(extra);
+            foreach (var f in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(Support).Assembly.Location), "Extra")))
+                File.Copy(f, Path.Combine(extra, Path.GetFileName(f)), true);
         }
 
         public static void Init() { }
