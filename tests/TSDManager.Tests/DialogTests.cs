@@ -34,6 +34,7 @@ namespace TSDManager.Tests
         {
             Support.ClearDisks();
             var form = new FormMain();
+            form.Show();
             try
             {
                 var combo = Support.Get<ComboBox>(form, "cb_languages");
@@ -69,6 +70,7 @@ namespace TSDManager.Tests
         {
             Support.ClearDisks();
             var form = new FormMain();
+            form.Show();
             try
             {
                 WhenOpen<FormAnagrafica>(f =>
@@ -107,6 +109,7 @@ namespace TSDManager.Tests
             clsPrinter[] installed = clsPrinter.getPrinters();
             Assert.NotEmpty(installed);
             var form = new FormMain();
+            form.Show();
             try
             {
                 string[] listed = null;

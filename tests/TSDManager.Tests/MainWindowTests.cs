@@ -48,7 +48,7 @@ namespace TSDManager.Tests
             form.Close();
             var usb = Support.Get<clsDeviceLibrary>(form, "_usbHandler");
             Assert.True(Support.Get<bool>(bt, "exit"));
-            Assert.False(Support.Get<System.Threading.Thread>(bt, "listener").IsAlive);
+            Assert.True(Support.WaitFor(() => !Support.Get<System.Threading.Thread>(bt, "listener").IsAlive, 5));
             var monitor = Support.Get<clsWmiPoller>(usb, "_monitor");
             bool raised = false;
             monitor.OnUsbDevice += e => raised = true;

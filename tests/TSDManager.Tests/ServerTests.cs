@@ -129,7 +129,7 @@ namespace TSDManager.Tests
         }
 
         [Fact]
-        public void J8_RefusedLicenceShowsNotActivatedAndAsks()
+        public void J8_TpmsDiskIsReadAndRefusedLicenceShowsNotActivatedAndAsks()
         {
             var log = new ConcurrentQueue<string>();
             int port;
@@ -137,7 +137,8 @@ namespace TSDManager.Tests
             IWebProxy before = WebRequest.DefaultWebProxy;
             WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
             Support.ClearDisks();
-            Support.MakeDisk(1, "TPMS TSD-100", "TSD0004321", "002.00", "001122334455");
+            Support.MakeDisk(1, "Generic USB Flash Disk", "OTHER0001", "001.00", "665544332211");
+            Support.MakeDisk(2, "TPMS TSD-100", "TSD0004321", "002.00", "001122334455");
             var form = new FormMain();
             try
             {
