@@ -126,12 +126,20 @@ namespace DeviceLibrary
         }
 
         /// <summary>
-        /// Reads count blocks of len bytes from sector position on; null when the read fails.
+        /// Reads count blocks of len bytes from sector position on, in chunks of BufferReadSize;
+        /// null when the read fails.
         /// </summary>
         public byte[] ReadFromMedia(int driveIndex, int len, int position, int count)
         {
-            clsDriveResult r = _disk.read(driveIndex, position * SECTOR, len * count);
-            return r.error == 0 ? r.buffer : null;
+            byte[] data = new byte[len * count];
+            for (int done = 0; done < data.Length; done += BufferReadSize)
+            {
+                clsDriveResult r = _disk.read(driveIndex, position * SECTOR + done, Math.Min(BufferReadSize, data.Length - done));
+                if (r.error != 0)
+                    return null;
+                Array.Copy(r.buffer, 0, data, done, r.buffer.Length);
+            }
+            return data;
         }
 
         /// <summary>

@@ -32,7 +32,8 @@ namespace TSDManager.Tests
             string bad = ProFile(Support.MakePro("002.05", 32768, pack, goodCrc: false));
             Assert.False(pro.VerifyCrc16(bad));
             Assert.False(pro.Load(bad));
-            Assert.Empty(pro._dataPacks);
+            Assert.Equal(pack, pro._dataPacks.Single().Data);
+            Assert.False(new FileProBTP().Load(bad));
 
             Assert.False(pro.Load(Path.Combine(Support.Root, "none.pro")));
 

@@ -110,13 +110,11 @@ namespace DeviceLibrary.FilePro
             ReportStatus(_readOk ? CardWriteStatus.ReadOk : CardWriteStatus.ReadError);
         }
 
+        /// <summary>
+        /// A file that fails to load leaves the package loaded before as it was.
+        /// </summary>
         public bool Load(string fileName)
         {
-            _filePROPath = fileName;
-            _pointers = new List<Pointer>();
-            _dataPacks = new List<DataPack>();
-            _bufferToWrite = null;
-            isProNeeded = false;
             if (!VerifyCrc16(fileName))
                 return false;
             try
@@ -142,13 +140,17 @@ namespace DeviceLibrary.FilePro
                 }
                 int dataLen = data.Length - CRC_LINE - pos;
                 if (pointers.Sum(p => (long)p.Length) != dataLen) return false;
-                _bufferToWrite = data.Skip(pos).Take(dataLen).ToArray();
+                byte[] buffer = data.Skip(pos).Take(dataLen).ToArray();
+                List<DataPack> packs = new List<DataPack>();
                 int at = 0;
                 foreach (Pointer p in pointers)
                 {
-                    _dataPacks.Add(new DataPack(p, _bufferToWrite.Skip(at).Take(p.Length).ToArray()));
+                    packs.Add(new DataPack(p, buffer.Skip(at).Take(p.Length).ToArray()));
                     at += p.Length;
                 }
+                _filePROPath = fileName;
+                _bufferToWrite = buffer;
+                _dataPacks = packs;
                 _pointers = pointers;
                 _signature = SIGNATURE;
                 header.TryGetValue("DEVICE", out string device);
@@ -164,8 +166,6 @@ namespace DeviceLibrary.FilePro
             }
             catch (Exception)
             {
-                _pointers = new List<Pointer>();
-                _dataPacks = new List<DataPack>();
                 return false;
             }
         }
