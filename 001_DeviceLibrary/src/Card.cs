@@ -21,7 +21,7 @@ namespace DeviceLibrary
     /// </summary>
     public class Card
     {
-        public const int SECTOR = 512;
+        const int SECTOR = 512;
         const string INFO_TAG = "TSD-INFO\n";
         const string REG_TAG = "TSD-REG\n";
         const int REG_POSITION = 1;
@@ -66,15 +66,16 @@ namespace DeviceLibrary
             if (!text.StartsWith(INFO_TAG))
                 return false;
             Dictionary<string, string> values = ParseLines(text);
+            device.Serial = Value(values, "Serial");
+            device.Name = Value(values, "Name");
+            device.MacAddress = Value(values, "Mac").Replace(":", "").ToUpper();
+            device.Language = Value(values, "Language");
+            device.Brand = Value(values, "Brand");
+            device.PayCode = Value(values, "PayCode");
+            device.PayCrc = Value(values, "PayCrc");
+            // PaymentCode and PaymentCrc decode these later: a card whose hex is broken is not read.
             try
             {
-                device.Serial = Value(values, "Serial");
-                device.Name = Value(values, "Name");
-                device.MacAddress = Value(values, "Mac").Replace(":", "").ToUpper();
-                device.Language = Value(values, "Language");
-                device.Brand = Value(values, "Brand");
-                device.PayCode = Value(values, "PayCode");
-                device.PayCrc = Value(values, "PayCrc");
                 FromHex(device.PayCode);
                 FromHex(device.PayCrc);
             }

@@ -30,7 +30,6 @@ namespace TSDManager.Tests
             }
             port = Support.FreePort();
             var p = Support.StartStub("VendorServer", "\"" + folder + "\" " + port, log);
-            int wait = port;
             Assert.True(Support.WaitFor(() => log.Any(l => l.StartsWith("VendorServer on")), 10));
             return p;
         }

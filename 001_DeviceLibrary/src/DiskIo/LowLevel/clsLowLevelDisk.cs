@@ -20,7 +20,6 @@ namespace DeviceLibrary.DiskIo.LowLevel
         const uint FSCTL_DISMOUNT_VOLUME = 0x00090020;
         const uint IOCTL_DISK_GET_DRIVE_GEOMETRY = 0x00070000;
         const int ERROR_HANDLE_EOF = 38;
-        const int SECTOR = 512;
 
         [DllImport("kernel32.dll", SetLastError = true)]
         static extern bool CloseHandle(IntPtr hObject);
