@@ -164,7 +164,8 @@ namespace System.Management
     /// <summary>
     /// Polls the USB stand-in folder on the query's interval. An __InstanceDeletionEvent watcher
     /// fires when a disk goes away; any other event class fires when a disk appears, with a
-    /// TargetInstance whose Dependent names the disk's PNPDeviceID.
+    /// TargetInstance whose Dependent names the disk's PNPDeviceID. Disks are told apart by
+    /// Disk.Plug, so a tool swapped for another between two polls gives both events.
     /// </summary>
     public class ManagementEventWatcher
     {
@@ -180,7 +181,7 @@ namespace System.Management
         public void Start()
         {
             _running = true;
-            var known = UsbFolder.Disks();
+            var known = UsbFolder.Disks().Values.ToDictionary(d => d.Plug);
             _thread = new Thread(() =>
             {
                 bool removal = _query.EventClass.Equals("__InstanceDeletionEvent", StringComparison.OrdinalIgnoreCase);
@@ -188,11 +189,11 @@ namespace System.Management
                 {
                     Thread.Sleep(_query.Interval);
                     if (!_running) break;
-                    var now = UsbFolder.Disks();
+                    var now = UsbFolder.Disks().Values.ToDictionary(d => d.Plug);
                     var changed = removal ? known.Keys.Except(now.Keys) : now.Keys.Except(known.Keys);
-                    foreach (var index in changed.ToList())
+                    foreach (var plug in changed.ToList())
                     {
-                        var disk = removal ? known[index] : now[index];
+                        var disk = removal ? known[plug] : now[plug];
                         var target = new ManagementBaseObject("Win32_USBControllerDevice", new Dictionary<string, object>
                         {
                             { "Antecedent", @"\\" + Environment.MachineName + @"\root\cimv2:Win32_USBController.DeviceID=""USB""" },
@@ -218,6 +219,8 @@ namespace System.Management
         internal class Disk
         {
             internal Dictionary<string, object> Props = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            /// <summary>One plug-in: disk number, PNPDeviceID and the time the .wmi file was written.</summary>
+            internal string Plug;
             internal string Get(string name) { object v; return Props.TryGetValue(name, out v) ? Convert.ToString(v) : ""; }
         }
 
@@ -248,6 +251,7 @@ namespace System.Management
                 disk.Props["BytesPerSector"] = 512u;
                 disk.Props["Size"] = (ulong)size;
                 disk.Props["InterfaceType"] = "USB";
+                disk.Plug = index + "|" + disk.Get("PNPDeviceID") + "|" + File.GetLastWriteTimeUtc(file + ".wmi").Ticks;
                 result[index] = disk;
             }
             return result;
