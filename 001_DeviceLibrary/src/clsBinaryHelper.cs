@@ -32,7 +32,7 @@ namespace DeviceLibrary
                 }
 
                 // Zero columns makes the modulo throw; each full row gets its text column, then a
-                // new line.
+                // new line. A last, partial row gets its text column after the loop.
                 if ((i % columns) == 0)
                 {
                     strBuilder.Append(" --- ");
@@ -40,6 +40,11 @@ namespace DeviceLibrary
                     strBuilder2 = new StringBuilder();
                     strBuilder.AppendLine("");
                 }
+            }
+            if (strBuilder2.Length > 0)
+            {
+                strBuilder.Append(" --- ");
+                strBuilder.Append(strBuilder2);
             }
             return strBuilder.ToString();
         }

@@ -40,11 +40,15 @@ namespace DeviceLibrary
 
         public void setFilePro(FileProBTP filePRo)
         {
+            // The package set before is let go, so each package's events arrive once.
+            if (_filePro != null)
+            {
+                _filePro.OnStatusChanged -= _filePro_OnStatusChanged;
+                _filePro.OnProgressChanged -= _filePro_OnProgressChanged;
+            }
             _filePro = filePRo;
             if (_filePro != null)
             {
-                // Handlers are added on every call, so passing the same object twice makes each
-                // progress event arrive twice.
                 _filePro.OnStatusChanged += new WriteProcessStatusHandler(_filePro_OnStatusChanged);
                 _filePro.OnProgressChanged += new WriteProgressHandler(_filePro_OnProgressChanged);
             }

@@ -71,18 +71,20 @@ namespace DeviceLibrary
         private bool SetDrivesLetters()
         {
             System.Collections.Generic.Dictionary<string, string> result = new System.Collections.Generic.Dictionary<string, string>();
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(
                 "ASSOCIATORS OF " +
                 @"{Win32_DiskPartition.DeviceID='Disk #" + Index + ", Partition #0'} " +
-                "WHERE AssocClass = Win32_LogicalDiskToPartition ");
-
-            foreach (ManagementObject b in searcher.Get())
+                "WHERE AssocClass = Win32_LogicalDiskToPartition "))
+            using (ManagementObjectCollection found = searcher.Get())
             {
-                // Pulls the quoted DeviceID, such as a drive letter, out of the object path; paths
-                // without a match are skipped.
-                string d = new Regex(@"DeviceID=""(.*)""").Match(b.ToString()).Groups[1].Value;
-                if (d != String.Empty)
-                    DriveLetters.Add(d);
+                foreach (ManagementObject b in found)
+                {
+                    // Pulls the quoted DeviceID, such as a drive letter, out of the object path; paths
+                    // without a match are skipped.
+                    string d = new Regex(@"DeviceID=""(.*)""").Match(b.ToString()).Groups[1].Value;
+                    if (d != String.Empty)
+                        DriveLetters.Add(d);
+                }
             }
 
             return true;
@@ -104,28 +106,30 @@ namespace DeviceLibrary
                 _driveID = deviceId;
                 // Single quotes are escaped so the ID cannot end the WQL string early.
                 string queryObj = "SELECT * FROM Win32_DiskDrive where PNPDeviceID='" + deviceId.Replace("'", "\\'") + "'";
-                ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("root\\CIMV2", queryObj);
-
-                foreach (ManagementObject queryObj1 in searcher.Get())
+                using (ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("root\\CIMV2", queryObj))
                 {
-                    clsObjectToObject.ManagmentObjectToObject(queryObj1, this);
-                    _isDrive = true;
-                }
-                searcher.Dispose();
-            }
-            else
-            {
-                if (PNPId.StartsWith("\\\\"))
-                {
-                    string queryObj = "SELECT * FROM Win32_DiskDrive where DeviceID='" + PNPId.Replace("'", "\\'") + "'";
-                    ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("root\\CIMV2", queryObj);
-
                     foreach (ManagementObject queryObj1 in searcher.Get())
                     {
                         clsObjectToObject.ManagmentObjectToObject(queryObj1, this);
                         _isDrive = true;
                     }
-                    searcher.Dispose();
+                }
+            }
+            else
+            {
+                if (PNPId.StartsWith("\\\\"))
+                {
+                    // WQL reads a backslash as an escape, so the backslashes of a device path such as
+                    // \\.\PHYSICALDRIVE1 are doubled; single quotes are escaped as in the branch above.
+                    string queryObj = "SELECT * FROM Win32_DiskDrive where DeviceID='" + PNPId.Replace("\\", "\\\\").Replace("'", "\\'") + "'";
+                    using (ManagementObjectSearcher searcher = new System.Management.ManagementObjectSearcher("root\\CIMV2", queryObj))
+                    {
+                        foreach (ManagementObject queryObj1 in searcher.Get())
+                        {
+                            clsObjectToObject.ManagmentObjectToObject(queryObj1, this);
+                            _isDrive = true;
+                        }
+                    }
 
                 }
             }

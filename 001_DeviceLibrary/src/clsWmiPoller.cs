@@ -19,6 +19,8 @@ namespace DeviceLibrary
         public event OnUsbDeviceArrivedHandler OnUsbDevice;
         public event OnUsbDeviceArrivedHandler OnUsbRemoved;
         List<string> _drives = new List<string>();
+        // Taken by the timer handler and the event thread, which adds to _drives.
+        object _lock = new object();
         System.Timers.Timer _timer = new System.Timers.Timer();
 
         public clsWmiPoller()
@@ -34,31 +36,28 @@ namespace DeviceLibrary
         public static List<clsDiskDriveInfo> GetDriveList()
         {
             List<clsDiskDriveInfo> list = new List<clsDiskDriveInfo>();
-            ManagementObjectSearcher searcher = null;
-            searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_DiskDrive");
-            
-            foreach (ManagementObject drive in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_DiskDrive"))
+            using (ManagementObjectCollection drives = searcher.Get())
             {
-                try
+                foreach (ManagementObject drive in drives)
                 {
-                    clsDiskDriveInfo dInfo = new clsDiskDriveInfo(drive);
-                    list.Add(dInfo);
-                }
-                catch (ManagementException erc)
-                {
-                    _ex = erc;
+                    try
+                    {
+                        clsDiskDriveInfo dInfo = new clsDiskDriveInfo(drive);
+                        list.Add(dInfo);
+                    }
+                    catch (ManagementException erc)
+                    {
+                        _ex = erc;
+                    }
                 }
             }
-            searcher.Dispose();
             return list;
         }
 
         void _timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             _timer.Stop();
-            // The lock object is new on every call, so it does not keep out the event thread that
-            // adds to _drives.
-            object _lock = new object();
             List<clsDiskDriveInfo> list = new List<clsDiskDriveInfo>();
             lock (_lock)
             {
@@ -79,8 +78,11 @@ namespace DeviceLibrary
 
         public void StopMonitoring()
         {
-            removeWatcher.Stop();
-            watcher.Stop();
+            // A watcher that StartMonitoring could not make is left out.
+            if (removeWatcher != null)
+                removeWatcher.Stop();
+            if (watcher != null)
+                watcher.Stop();
         }
 
         public void StartMonitoring()
@@ -145,9 +147,12 @@ namespace DeviceLibrary
                             // The Dependent reference names the device. Duplicates are dropped so
                             // that each device is looked up only once per burst.
                             var PNPId = Convert.ToString(mo.GetPropertyValue("Dependent"));
-                            if (!_drives.Contains(PNPId))
+                            lock (_lock)
                             {
-                                _drives.Add(PNPId);
+                                if (!_drives.Contains(PNPId))
+                                {
+                                    _drives.Add(PNPId);
+                                }
                             }
                         }
                     }

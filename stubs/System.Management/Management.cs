@@ -197,7 +197,7 @@ namespace System.Management
                         var target = new ManagementBaseObject("Win32_USBControllerDevice", new Dictionary<string, object>
                         {
                             { "Antecedent", @"\\" + Environment.MachineName + @"\root\cimv2:Win32_USBController.DeviceID=""USB""" },
-                            { "Dependent", @"\\" + Environment.MachineName + @"\root\cimv2:Win32_PnPEntity.DeviceID=""" + disk.Get("PNPDeviceID") + @"""" }
+                            { "Dependent", @"\\" + Environment.MachineName + @"\root\cimv2:Win32_PnPEntity.DeviceID=""" + disk.Get("PNPDeviceID").Replace(@"\", @"\\") + @"""" }
                         });
                         var ev = new ManagementBaseObject(_query.EventClass, new Dictionary<string, object> { { "TargetInstance", target } });
                         var handler = EventArrived;
@@ -257,7 +257,8 @@ namespace System.Management
             return result;
         }
 
-        static string Unquote(string s) { return s.Replace("\\'", "'"); }
+        /// <summary>A WQL string literal's value: a backslash escapes the character after it.</summary>
+        static string Unquote(string s) { return Regex.Replace(s, @"\\(.)", "$1"); }
 
         internal static List<ManagementObject> Query(string query)
         {
@@ -274,7 +275,7 @@ namespace System.Management
                             new Dictionary<string, object> { { "DeviceID", letter }, { "Name", letter } }));
                 return list;
             }
-            var select = Regex.Match(query, @"^\s*SELECT\s+\*\s+FROM\s+Win32_DiskDrive\s*(?:where\s+(\w+)\s*=\s*'((?:\\'|[^'])*)')?\s*$", RegexOptions.IgnoreCase);
+            var select = Regex.Match(query, @"^\s*SELECT\s+\*\s+FROM\s+Win32_DiskDrive\s*(?:where\s+(\w+)\s*=\s*'((?:\\.|[^'\\])*)')?\s*$", RegexOptions.IgnoreCase);
             if (!select.Success) return list;
             foreach (var pair in disks.OrderBy(d => d.Key))
             {

@@ -95,7 +95,7 @@ namespace TSDManager.Tests
         public void L1_BufferDumpShowsHexAndText()
         {
             string dump = clsBinaryHelper.BufferToString(new byte[] { 0x0A, 0x41, 0x42, 0x43, 0xFF }, 4);
-            Assert.Equal("0a 41 42 43  |  ---  ABC" + System.Environment.NewLine + "ff ", dump);
+            Assert.Equal("0a 41 42 43  |  ---  ABC" + System.Environment.NewLine + "ff  --- ?", dump);
         }
     }
 }

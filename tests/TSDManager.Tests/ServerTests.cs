@@ -71,7 +71,7 @@ namespace TSDManager.Tests
         }
 
         [Fact]
-        public void DownloadWithServerDownEndsInError()
+        public void DownloadFailuresEndInErrorAndKeepTheLocalPackage()
         {
             var d = new clsFileDownloader();
             var states = new ConcurrentQueue<DowloadStatus>();
@@ -82,6 +82,36 @@ namespace TSDManager.Tests
             Assert.True(d.isDone);
             Assert.Equal(DowloadStatus.Error, states.Last());
             Assert.False(File.Exists(Path.Combine(root, "Firmware", "SX1000-02-XX.pro")));
+
+            var log = new ConcurrentQueue<string>();
+            int port;
+            string folder = Path.Combine(root, "server");
+            var server = Vendor(folder, log, out port);
+            try
+            {
+                d.Setup("http://127.0.0.1:" + port + "/x/", "SX1000-02-XX", "zip", Path.Combine(root, "Temp"), Path.Combine(root, "Firmware"));
+                File.WriteAllText(Path.Combine(folder, "SX1000-02-XX.txt"), "2.05");
+                d.Execute("2.05");
+                Assert.Equal("2.05", d._version);
+                Assert.Equal(DowloadStatus.Idle, states.Last());
+
+                string local = Path.Combine(root, "Firmware", "SX1000-02-XX.zip");
+                File.WriteAllText(local, "local package");
+                File.WriteAllText(Path.Combine(folder, "SX1000-02-XX.txt"), "002.06");
+                File.Delete(Path.Combine(folder, "SX1000-02-XX.zip"));
+                d.Execute("002.05");
+                Assert.True(Support.WaitFor(() => states.Last() == DowloadStatus.Error, 10));
+                Assert.Equal("local package", File.ReadAllText(local));
+
+                File.WriteAllText(Path.Combine(folder, "SX1000-02-XX.zip"), "not a zip");
+                d.Execute("002.05");
+                Assert.True(Support.WaitFor(() => log.Count(l => l.Contains(".zip")) == 2 && states.Last() != DowloadStatus.Downloading, 10));
+                Assert.Equal(DowloadStatus.Error, states.Last());
+            }
+            finally
+            {
+                server.Kill();
+            }
         }
 
         [Fact]

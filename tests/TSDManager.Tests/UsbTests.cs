@@ -26,6 +26,7 @@ namespace TSDManager.Tests
                 Assert.Equal(new[] { "1", "2" }, drives.Select(d => d.Index));
                 Assert.Equal(@"\\.\PHYSICALDRIVE1", drives[0].DeviceID);
                 Assert.Equal(@"USBSTOR\DISK&VEN_TSD\SN-A", drives[0].PNPDeviceID);
+                Assert.Equal("1", new clsDiskDriveInfo(drives[0].DeviceID).Index);
 
                 Assert.True(Support.WaitFor(() => arrivals.Count > 0, 16));
                 System.Threading.Thread.Sleep(1000);

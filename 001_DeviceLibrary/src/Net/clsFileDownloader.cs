@@ -69,6 +69,7 @@ namespace DeviceLibrary.Net
         {
             try
             {
+                Client.CancelAsync();
                 downloader.Abort();
             }
             catch (Exception)
@@ -183,7 +184,7 @@ namespace DeviceLibrary.Net
             }
         }
 
-        private void finalizeFile()
+        private bool finalizeFile()
         {
             try
             {
@@ -196,11 +197,11 @@ namespace DeviceLibrary.Net
                 if (File.Exists(_tempPath))
                     File.Move(_tempPath, _finalPath);
 
-                SaveProFile();
+                return !SaveProFile();
             }
             catch
             {
-                // Do nothing.
+                return false;
             }
         }
 
@@ -282,7 +283,7 @@ namespace DeviceLibrary.Net
                 {
                     Client.DownloadFile(new Uri(url_file), _tempPath);
                   
-                    finalizeFile();
+                    result = finalizeFile();
                     isBusy = false;
                     isDone = true;
                 }
@@ -327,12 +328,11 @@ namespace DeviceLibrary.Net
             isDone = true;
             isBusy = false;
             _progress = 0;// for reset progress
-            if (_byteProgress == _byteTotal)
-                _DownOk = true;
-            if (_DownOk)
+            // A failed or cancelled download is not complete, whatever the byte counters hold.
+            _DownOk = e.Error == null && !e.Cancelled && _byteProgress == _byteTotal;
+            if (_DownOk && finalizeFile())
             {
                 // All ok
-                finalizeFile();
                 ReportStatus(DowloadStatus.Idle);
             }
             else
@@ -373,7 +373,7 @@ namespace DeviceLibrary.Net
         public byte[] ExecuteDirect(string url)
         {
             SetClient(url);
-            return Client.DownloadData(serverFileVrs);
+            return Client.DownloadData(url);
         }
 
         /// <summary>
@@ -423,7 +423,8 @@ namespace DeviceLibrary.Net
 
             if (data != null)
             {
-                string vrs = ASCIIEncoding.ASCII.GetString(data).Substring(0, 6);
+                string vrs = ASCIIEncoding.ASCII.GetString(data);
+                vrs = vrs.Substring(0, Math.Min(6, vrs.Length));
                 _version = vrs;
                 int le = Math.Min(vrs.Length, localVrs.Length);
                 if (vrs.Substring(0, le) != localVrs.Substring(0, le))
