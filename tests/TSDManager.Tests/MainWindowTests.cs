@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Windows.Forms;
 using DeviceLibrary;
 using WinBTP;
@@ -56,6 +57,31 @@ namespace TSDManager.Tests
             System.Threading.Thread.Sleep(13500);
             Assert.False(raised);
             Support.ClearDisks();
+        }
+
+        [Fact]
+        public void WindowWhoseBluetoothAndUsbFailedToStartStillTicksWhileProgrammingAndCloses()
+        {
+            Support.Init();
+            var form = new FormMain();
+            form.Show();
+            Support.Get<clsDeviceLibrary>(form, "_usbHandler").close();
+            typeof(FormMain).GetField("_usbHandler", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, null);
+            typeof(FormMain).GetField("_btConnectionHandler", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, null);
+            var work = Support.Get<WinBTP.Autoupdate.clsWebHandler>(form, "_downloadHandler");
+            Support.Get<System.Threading.Thread>(work, "_runner").Abort();
+            work._status = WinBTP.Autoupdate.clsWebHandler.checkStatus.Programming;
+            Support.Call(form, "timer_connector_Tick", null, System.EventArgs.Empty);
+            form.Close();
+            Assert.True(form.IsDisposed);
+        }
+
+        [Fact]
+        public void StatusPictureShowsTheColourOfItsStatus()
+        {
+            var status = new cStatus();
+            status.status = cStatus.ImgStatus.Error;
+            Assert.Equal(System.Drawing.Color.Red, status.BackColor);
         }
     }
 }

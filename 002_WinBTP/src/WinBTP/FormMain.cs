@@ -404,7 +404,8 @@ namespace WinBTP
         {
             if (_btConnectionHandler != null)
                 _btConnectionHandler.stop();
-            _usbHandler.close();
+            if (_usbHandler != null)
+                _usbHandler.close();
         }
         private void cmd_program_Click(object sender, EventArgs e)
         {
@@ -438,7 +439,8 @@ namespace WinBTP
             // every 10 s, instead of being reconnected.
             if (_downloadHandler._status == clsWebHandler.checkStatus.Programming)
             {
-                _btConnectionHandler.stop();
+                if (_btConnectionHandler != null)
+                    _btConnectionHandler.stop();
                 return;
             }
             // Connect is called only when an address was entered, the handler exists and it is
@@ -509,6 +511,13 @@ namespace WinBTP
         }
         private void button1_Click(object sender, EventArgs e)
         {
+            // The links and the language handler of the first init are let go before they are
+            // made again.
+            if (_btConnectionHandler != null)
+                _btConnectionHandler.stop();
+            if (_usbHandler != null)
+                _usbHandler.close();
+            cb_languages.SelectedValueChanged -= Cb_languages_SelectedValueChanged;
             this.InitAll();
         }
     }

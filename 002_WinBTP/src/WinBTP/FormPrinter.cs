@@ -126,7 +126,8 @@ System.ComponentModel.IContainer components = null;
 		}
 
 		private void Draw( Label lbl, ref Graphics gr, int xoffset, int offset ) {
-			gr.DrawString( lbl.Text, lbl.Font, new SolidBrush( lbl.ForeColor ), xoffset, lbl.Location.Y + offset );
+			using ( var brush = new SolidBrush( lbl.ForeColor ) )
+				gr.DrawString( lbl.Text, lbl.Font, brush, xoffset, lbl.Location.Y + offset );
 		}
 
 
@@ -186,7 +187,8 @@ System.ComponentModel.IContainer components = null;
 			foreach ( var ct in pnl.Controls ) {
 				if ( ct is System.Windows.Forms.Label ) {
 					System.Windows.Forms.Label t = (System.Windows.Forms.Label)ct;
-					gr.DrawString( t.Text, t.Font, new SolidBrush( t.ForeColor ), t.Location.X + offsetx, t.Location.Y + offset );
+					using ( var brush = new SolidBrush( t.ForeColor ) )
+						gr.DrawString( t.Text, t.Font, brush, t.Location.X + offsetx, t.Location.Y + offset );
 				}
 
 				if ( ct is System.Windows.Forms.PictureBox ) {
@@ -234,6 +236,8 @@ System.ComponentModel.IContainer components = null;
 
 			// The bitmap takes its resolution from the header panel's graphics, so it must be
 			// built while the form exists.
+			if ( memoryImage != null )
+				memoryImage.Dispose();
 			memoryImage = new Bitmap( height, width, myGraphics );
 			Graphics g = Graphics.FromImage( memoryImage );
 			g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
@@ -298,6 +302,11 @@ System.ComponentModel.IContainer components = null;
 			// The PrintPage handler only draws memoryImage, so the whole page must be composed
 			// before this call. The handler never sets HasMorePages, so one page is printed.
 			printDocument1.Print();
+			g.Dispose();
+			pnlsensGraph.Dispose();
+			myGraphics.Dispose();
+			header.Dispose();
+			footer.Dispose();
 		}
 
 		private void button2_Click( object sender, System.EventArgs e ) {
@@ -334,6 +343,9 @@ System.ComponentModel.IContainer components = null;
 		protected override void Dispose( bool disposing ) {
 			if ( disposing && components != null ) {
 				components.Dispose();
+			}
+			if ( disposing && memoryImage != null ) {
+				memoryImage.Dispose();
 			}
 			base.Dispose( disposing );
 		}

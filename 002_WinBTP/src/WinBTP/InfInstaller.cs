@@ -23,7 +23,7 @@ namespace WinBTP
         };
 
 
-        [DllImport("setupapi.dll")]
+        [DllImport("setupapi.dll", SetLastError = true)]
         public static extern bool SetupCopyOEMInf(
             string SourceInfFileName, //  Full pathspec of the .INF, .PNF and .CAT file
             //   to be copied to the .\system32\drivers\inf folder
@@ -110,9 +110,9 @@ namespace WinBTP
                 return b;
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                _error = ex.Message;
                 return false;
             }
 

@@ -36,7 +36,7 @@ namespace WinBTP
 
         /// <summary>
         /// Maps Error to red, Ok to green and Busy to yellow. Idle, and any value with no case,
-        /// stays gray.
+        /// stays gray. The control is painted in that colour.
         /// </summary>
         private void updatePicture()
         {
@@ -58,6 +58,7 @@ namespace WinBTP
                         col = Color.Yellow; 
                     }break;
             }
+            this.BackColor = col;
         }
 
         public cStatus()

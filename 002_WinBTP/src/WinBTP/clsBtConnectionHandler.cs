@@ -127,8 +127,8 @@ namespace WinBTP
             }
         }
         /// <summary>
-        /// Ignored while a connect is in progress. The old client is closed and disposed here, and
-        /// listenConnection creates the new one.
+        /// Ignored while a connect is in progress. The old client is closed and disposed and the
+        /// old listener ended here, and listenConnection creates the new client.
         /// </summary>
         public void connect(string Address)
         {
@@ -152,6 +152,14 @@ namespace WinBTP
             }
             catch
             { }
+
+            // A listener left running by the last connect is ended first, so that its closing of
+            // bc cannot reach the client made for this one.
+            if (listener != null && listener.IsAlive)
+            {
+                listener.Abort();
+                listener.Join();
+            }
 
             try
             {
@@ -186,6 +194,7 @@ namespace WinBTP
         {
             try
             {
+                ep = null;
                 bc = new BluetoothClient();
                 ba = BluetoothAddress.Parse(address);
                 bc.Authenticate = false;
@@ -194,7 +203,8 @@ namespace WinBTP
                 ep.Port = 1;
 
                 // Fixed PIN, with HandleRequests confirming requests from the target address.
-                // Failures in this setup block are ignored, and the connect below still runs.
+                // Failures in this setup block are ignored, and the connect below still runs; an
+                // address that does not parse leaves no endpoint, so that connect fails.
                 bc.SetPin("0000");
                 new BluetoothWin32Authentication(HandleRequests);
                 BluetoothSecurity.PairRequest(ba, null);

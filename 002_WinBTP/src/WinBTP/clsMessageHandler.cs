@@ -10,7 +10,8 @@ namespace WinBTP
         private static FormMessage frm;
         /// <summary>
         /// Forwards to the thread that owns the previous form while that form still has its
-        /// window. Otherwise it closes that form, shows a new one modally and returns its result.
+        /// window. Otherwise it closes that form, disposing it once its dialog is over, shows a new
+        /// one modally and returns its result.
         /// </summary>
         public static DialogResult ShowMessage(String msg, Buttons buttons)
         {
@@ -18,7 +19,15 @@ namespace WinBTP
                 return (DialogResult)frm.Invoke(new ShowMessageHandler(ShowMessage), new object[] { msg, buttons });
             else
             {
-                if (frm != null) frm.Close();
+                if (frm != null)
+                {
+                    // A form still open is shown by a call further up this thread, which is still
+                    // in its ShowDialog: it is only closed here.
+                    bool open = frm.Visible;
+                    frm.Close();
+                    if (!open)
+                        frm.Dispose();
+                }
                 
                 frm = new FormMessage();
                 frm.SetMessage(msg, buttons);

@@ -64,10 +64,10 @@ namespace WinBTP
                         Console.WriteLine(@"Starting Managing object....");
                         // The braces are doubled so that string.Format emits literal braces around
                         // the object path.
-                        var searcher = new ManagementObjectSearcher( string.Format(@"associators of {{Win32_DiskDrive.DeviceID='\\.\PHYSICALDRIVE{0}'}} where AssocClass = Win32_DiskDriveToDiskPartition",DriveIndex));
+                        using (var searcher = new ManagementObjectSearcher( string.Format(@"associators of {{Win32_DiskDrive.DeviceID='\\.\PHYSICALDRIVE{0}'}} where AssocClass = Win32_DiskDriveToDiskPartition",DriveIndex)))
                         foreach (ManagementObject DiskDrive in searcher.Get()) {
                             var PartitionDeviceID = Convert.ToString(DiskDrive["DeviceID"]);
-                            var ldsearcher = new ManagementObjectSearcher( string.Format(@"associators of {{Win32_DiskPartition.DeviceID='{0}'}} where AssocClass = Win32_LogicalDiskToPartition",PartitionDeviceID));
+                            using (var ldsearcher = new ManagementObjectSearcher( string.Format(@"associators of {{Win32_DiskPartition.DeviceID='{0}'}} where AssocClass = Win32_LogicalDiskToPartition",PartitionDeviceID)))
                             foreach (ManagementObject ldsearchResult in ldsearcher.Get()) {
                                 var sDriveLetter = Convert.ToString(ldsearchResult["Name"]).ToUpper();
                                 // Strips everything but letters, so a name such as "E:" becomes
@@ -79,7 +79,6 @@ namespace WinBTP
                                     break;
                             }
                         }
-                        searcher.Dispose();
                         Console.WriteLine(@"Finish Managing object...");
                     } catch {
                         Console.WriteLine(@"Error Managing object...");
