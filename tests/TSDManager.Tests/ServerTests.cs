@@ -158,7 +158,7 @@ namespace TSDManager.Tests
         }
 
         [Fact]
-        public void J8_TpmsDiskIsReadAndRefusedLicenceShowsNotActivatedAndAsks()
+        public void J8_TpmsDiskIsReadAndRefusedLicenceShowsNotActivatedAndAsksThenProgramsTheDownloadedPackage()
         {
             var log = new ConcurrentQueue<string>();
             int port;
@@ -167,7 +167,7 @@ namespace TSDManager.Tests
             WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
             Support.ClearDisks();
             Support.MakeDisk(1, "Generic USB Flash Disk", "OTHER0001", "001.00", "665544332211");
-            Support.MakeDisk(2, "TPMS TSD-100", "TSD0004321", "002.00", "001122334455");
+            string disk = Support.MakeDisk(2, "TPMS TSD-100", "TSD0004321", "002.00", "001122334455");
             var form = new FormMain();
             try
             {
@@ -175,12 +175,14 @@ namespace TSDManager.Tests
                 FormMessage question = null;
                 Assert.True(Support.WaitFor(() => (question = Application.OpenForms.OfType<FormMessage>().FirstOrDefault(f => f.Visible)) != null, 30));
                 Assert.Contains("Device not active do you want to activate it?", question.Controls.OfType<Label>().Single().Text);
-                question.BeginInvoke((Action)(() => question.DialogResult = DialogResult.No));
+                question.BeginInvoke((Action)(() => question.DialogResult = DialogResult.Yes));
                 Assert.True(Support.WaitFor(() => Support.Get<Label>(form, "mass_activation").Text == "Not activated", 10));
                 Assert.True(Support.Get<PictureBox>(form, "warn_pict").Visible);
                 Assert.Equal("TSD0004321", Support.Get<Label>(form, "mass_storage_sn").Text);
                 Assert.Contains(log, l => l.Contains("_touchnetredirect.php?sn=TSD0004321") && l.Contains("crc=c0ffee01"));
                 Assert.Contains(log, l => l.Contains("/download/Software/Files/SX1000/SX1000-02-XX.txt"));
+                // This first run had no local package: the one it downloaded is what gets programmed.
+                Assert.True(Support.WaitFor(() => System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(disk), 1024 + 16, 6) == "002.05", 15));
             }
             finally
             {

@@ -31,9 +31,17 @@ namespace WinBTP.Autoupdate
                 foreach (ManagementObject mo in searcher.Get())
                 {
                     // Kills every process whose executable path matches the pattern; a process
-                    // that exits between the query and this call makes GetProcessById throw, and
-                    // nothing here catches it.
-                    Process.GetProcessById(Convert.ToInt32(mo["ProcessId"])).Kill();
+                    // that exits between the query and this call is passed over.
+                    try
+                    {
+                        Process.GetProcessById(Convert.ToInt32(mo["ProcessId"])).Kill();
+                    }
+                    catch (ArgumentException)
+                    {
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
                 }
             }
         }
@@ -61,10 +69,12 @@ namespace WinBTP.Autoupdate
                 // updater is present yet.
                 if (File.Exists(sw) == false)
                 {
-                    BinaryWriter bwPer = new BinaryWriter(File.Open(sw, FileMode.Create));
-                    bwPer.Write(Properties.Resources.TsdUpdater);
-                    bwPer.Flush();
-                    bwPer.Close();
+                    using (BinaryWriter bwPer = new BinaryWriter(File.Open(sw, FileMode.Create)))
+                    {
+                        bwPer.Write(Properties.Resources.TsdUpdater);
+                        bwPer.Flush();
+                        bwPer.Close();
+                    }
                 }
             }
             catch (Exception ex)

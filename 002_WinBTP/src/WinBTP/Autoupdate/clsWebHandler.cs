@@ -42,11 +42,12 @@ namespace WinBTP.Autoupdate
                 string o = "-";
                 if (_curCard != null)
                 {
+                    o = string.Empty;
                     if (_curCard.Version == _wk_downloadHandler._version)
                         o = g._("Updated").ToUpper();
                     if (o != string.Empty)
                         o += " - ";
-                    o = _curCard.Version ?? "";
+                    o += _curCard.Version ?? "";
                 }
                 return o;
             }
@@ -292,9 +293,12 @@ namespace WinBTP.Autoupdate
         #region Eventi
         private void _downloader_DownloadCompleteEvent(EventArgs e)
         {
-            // This reloads the reader object, which is the same object held in _FileProLocal. A
-            // later programming run therefore uses the freshly downloaded file.
+            // This reloads the reader object, and holds it in _FileProLocal once it is read, also on a
+            // first run with no local file. A later programming run therefore uses the freshly
+            // downloaded file.
             checkLocalPro();
+            if (_wk_proReaderHandler._readOk)
+                _FileProLocal = _wk_proReaderHandler;
             _check_server_pro = false;
             isDownloading = false;
             ReportProgress(0);
