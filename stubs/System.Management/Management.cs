@@ -275,7 +275,7 @@ namespace System.Management
                             new Dictionary<string, object> { { "DeviceID", letter }, { "Name", letter } }));
                 return list;
             }
-            var select = Regex.Match(query, @"^\s*SELECT\s+\*\s+FROM\s+Win32_DiskDrive\s*(?:where\s+(\w+)\s*=\s*'((?:\\.|[^'\\])*)')?\s*$", RegexOptions.IgnoreCase);
+            var select = Regex.Match(query, @"^\s*SELECT\s+\*\s+FROM\s+Win32_DiskDrive\s*(?:where\s+(\w+)\s*=\s*'((?:\\'|[^'])*)')?\s*$", RegexOptions.IgnoreCase);
             if (!select.Success) return list;
             foreach (var pair in disks.OrderBy(d => d.Key))
             {
