@@ -131,7 +131,6 @@ namespace DeviceLibrary
         {
             int res = 0;
             byte[] data = new byte[512];
-            bool b;
             string s = "UPDATE";
             // Block layout: "UPDATE" at byte 0 and the version text from byte 16, the rest zero. A
             // version longer than 496 characters overflows the block and throws.
@@ -142,10 +141,7 @@ namespace DeviceLibrary
             // The read-back result is not checked; only the write count decides success.
             card.ReadFromMedia (card.DriveIndex, 512, 0, 1 );
 
-            b = false;
-            if ((res == data.Length) && (res > 0))
-                b = true;
-            return b;
+            return (res == data.Length) && (res > 0);
         }
 
 

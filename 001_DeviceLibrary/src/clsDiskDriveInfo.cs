@@ -70,7 +70,6 @@ namespace DeviceLibrary
 
         private bool SetDrivesLetters()
         {
-            System.Collections.Generic.Dictionary<string, string> result = new System.Collections.Generic.Dictionary<string, string>();
             using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(
                 "ASSOCIATORS OF " +
                 @"{Win32_DiskPartition.DeviceID='Disk #" + Index + ", Partition #0'} " +

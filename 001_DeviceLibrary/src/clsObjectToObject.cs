@@ -13,7 +13,6 @@ namespace DeviceLibrary
         public static void ManagmentObjectToObject(ManagementObject src, object dst)
         {
             var propertyInfos = dst.GetType().GetProperties();
-            var srcType = src.GetType();
             foreach (var propertyInfo in propertyInfos)
             {
                 try

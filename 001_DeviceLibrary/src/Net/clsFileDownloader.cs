@@ -86,15 +86,12 @@ namespace DeviceLibrary.Net
             bool err = false;
             FastZip fz = new FastZip();
 
-            string runPath = _finalPath;
-
-            var info = new FileInfo(runPath);
             var infof = new FileInfo(_finalPath);
 
             try
             {
-                CheckZipEntries(runPath, infof.Directory.FullName);
-                fz.ExtractZip(runPath, infof.Directory.FullName, null);
+                CheckZipEntries(_finalPath, infof.Directory.FullName);
+                fz.ExtractZip(_finalPath, infof.Directory.FullName, null);
             }
             catch (Exception e)
             {

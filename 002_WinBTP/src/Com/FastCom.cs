@@ -154,10 +154,9 @@ namespace Com
                         }
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     // A read failure is ignored, and polling goes on until the deadline.
-                    string ss = e.Message;
                 }
 
                 if (_forceClose)
@@ -336,10 +335,10 @@ namespace Com
             if (buff.Count > 1)
             {
                 for (int i = 1; i < buff.Count; i++)
-                    chs = (Byte)(chs + (Byte)buff[i]);
+                    chs = (Byte)(chs + buff[i]);
             }
 
-            return Convert.ToByte(chs & 0xFF);
+            return chs;
         }
         #endregion
 

@@ -63,7 +63,7 @@ namespace WinBTP
             clsConfigSaver<clsGlobal> cl = new clsConfigSaver<clsGlobal>();
             // Anagrafica and speed are passed as extra known types. data is returned unchanged
             // when config.xml is absent.
-            return (clsGlobal)(object)cl.Load(data, clsDefs.AppFilePath + filename,typeof(DeviceLibrary.Anagrafica),typeof(speed));
+            return cl.Load(data, clsDefs.AppFilePath + filename,typeof(DeviceLibrary.Anagrafica),typeof(speed));
         }
     }
 

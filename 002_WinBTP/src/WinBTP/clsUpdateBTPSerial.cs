@@ -116,7 +116,6 @@ ObjectQuery query = new SelectQuery(sql);
                     resultCollection = ObjectSearcher.Get();
                         }
                     }
-                ManagementOperationObserver observer = new ManagementOperationObserver();
                 scope.Options.EnablePrivileges = false;
                 // Yields every instance from the query as a list; an empty list means nothing
                 // matched.
