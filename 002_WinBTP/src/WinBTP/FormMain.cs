@@ -313,7 +313,7 @@ namespace WinBTP
                 // slot i. The match is case-sensitive.
                 for(int i =0;i<_drives.Count;){
                     clsDiskDriveInfo di = _drives[i];
-                    if (!di.Caption.Contains("TPMS"))
+                    if (!di.Caption.Contains(clsDefines.USB_DEVICE_TSD))
                     {
                         _drives.Remove(di);
                         continue;
@@ -329,7 +329,7 @@ namespace WinBTP
                     for (int i = 0; i < _event_drives.Count; i++)
                     {
                         clsDiskDriveInfo di = _event_drives[i];
-                        if (di.Caption.Contains("TPMS"))
+                        if (di.Caption.Contains(clsDefines.USB_DEVICE_TSD))
                         {
                             // A TPMS drive from the arrival event is added only when the polled
                             // list is empty. If any listed drive has a different DeviceID, the

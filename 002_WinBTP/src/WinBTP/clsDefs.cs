@@ -57,7 +57,7 @@ namespace WinBTP
             get
             {
 
-                return 16384;
+                return clsDefines.WRITE_FAST;
 
             }
         }
