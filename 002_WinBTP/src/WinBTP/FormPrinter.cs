@@ -107,8 +107,8 @@ System.ComponentModel.IContainer components = null;
 		/// MaxW 727 has ratio 5, so the new height is 145.
 		/// </summary>
 		System.Drawing.Image DoResizeImage( System.Drawing.Image img, int MaxW ) {
-			double ratio = (double)img.Width / (double)img.Height;
-			int newHeight = Convert.ToInt32( (double)MaxW / ratio );
+			double ratio = (double)img.Width / img.Height;
+			int newHeight = Convert.ToInt32( MaxW / ratio );
 			return ResizeImage( img, MaxW, newHeight );
 		}
 
@@ -119,7 +119,7 @@ System.ComponentModel.IContainer components = null;
 		/// </summary>
 		void CopyImageToOffset( System.Drawing.Image src, System.Drawing.Image dst, int offX, int offY ) {
 			Rectangle inRect = new Rectangle( 0, 0, src.Width, src.Height );
-			Rectangle outRect = new Rectangle( 0 + offX, 0 + offY, src.Width, src.Height );
+			Rectangle outRect = new Rectangle( offX, offY, src.Width, src.Height );
 			using ( System.Drawing.Graphics g = System.Drawing.Graphics.FromImage( dst ) ) {
 				g.DrawImage( src, outRect, inRect, GraphicsUnit.Pixel );
 			}
@@ -143,7 +143,6 @@ System.ComponentModel.IContainer components = null;
 		/// from their anchor.
 		/// </summary>
 		public void GetPrintArea( WinBTP.Controls.LeftPrint ctl, Graphics gr, int xoffset, int offset, bool reverse ) {
-			int ctr = ctl.Controls.Count;
 			int lef = 10;
 			int bar = 90;
 			int star = 250;
@@ -182,8 +181,6 @@ System.ComponentModel.IContainer components = null;
 		/// must have an Image.
 		/// </summary>
 		public void GetPrintArea( System.Windows.Forms.Panel pnl, Graphics gr, int offsetx, int offset ) {
-			int ctr = pnl.Width;
-
 			foreach ( var ct in pnl.Controls ) {
 				if ( ct is System.Windows.Forms.Label ) {
 					System.Windows.Forms.Label t = (System.Windows.Forms.Label)ct;
@@ -208,12 +205,10 @@ System.ComponentModel.IContainer components = null;
 			System.Drawing.Printing.Margins margins = settings.Margins;
 			System.Drawing.Printing.PaperSize paper = settings.PaperSize;
 
-			// The names are swapped on purpose: "height" is the printable width across the page
-			// and "width" is the page length, both in paper units with only the left and top
-			// margins taken off. For A4 (827 x 1169) with 100 margins this gives 727 across and
-			// 1069 down.
-			int height = paper.Width - margins.Left;
-			int width = paper.Height - margins.Top;
+			// The page size in paper units with only the left and top margins taken off. For A4
+			// (827 x 1169) with 100 margins this gives 727 across and 1069 down.
+			int pageWidth = paper.Width - margins.Left;
+			int pageLength = paper.Height - margins.Top;
 
 			Graphics myGraphics;
 			int offset = 0;
@@ -223,10 +218,9 @@ System.ComponentModel.IContainer components = null;
 			int spanel = 10;
 			// This is the width of the contact box and the notes box: two columns with spacing,
 			// e.g. (727 - 40) / 2 = 343.
-			int wpanel = (height - 4 * spanel) / 2;
-			System.Drawing.Image header = DoResizeImage( Properties.Resources.ImgHeader, height );
-			System.Drawing.Image footer = DoResizeImage( Properties.Resources.ImgFooter, height );
-			System.Drawing.Image carImg = Properties.Resources.ImgCar;
+			int wpanel = (pageWidth - 4 * spanel) / 2;
+			System.Drawing.Image header = DoResizeImage( Properties.Resources.ImgHeader, pageWidth );
+			System.Drawing.Image footer = DoResizeImage( Properties.Resources.ImgFooter, pageWidth );
 
 			myGraphics = panel_header.CreateGraphics();
 			myGraphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
@@ -238,7 +232,7 @@ System.ComponentModel.IContainer components = null;
 			// built while the form exists.
 			if ( memoryImage != null )
 				memoryImage.Dispose();
-			memoryImage = new Bitmap( height, width, myGraphics );
+			memoryImage = new Bitmap( pageWidth, pageLength, myGraphics );
 			Graphics g = Graphics.FromImage( memoryImage );
 			g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 			g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear;
@@ -246,7 +240,7 @@ System.ComponentModel.IContainer components = null;
 			g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
 
 
-			g.DrawRectangle( Pens.White, 0, 0, height, width );
+			g.DrawRectangle( Pens.White, 0, 0, pageWidth, pageLength );
 			Graphics pnlsensGraph = panel_sensors.CreateGraphics();
 
 			CopyImageToOffset( header, memoryImage, 0, 0 );
@@ -259,12 +253,12 @@ System.ComponentModel.IContainer components = null;
 
 
 			GetPrintArea( leftPrint1, g, spanel, offset, false );
-			GetPrintArea( leftPrint2, g, height - 6 * spanel, offset, true );
+			GetPrintArea( leftPrint2, g, pageWidth - 6 * spanel, offset, true );
 
 			// The second row sits a fixed 200 below the first, whatever the wheel controls'
 			// height.
 			GetPrintArea( leftPrint3, g, spanel, offset + 200, false );
-			GetPrintArea( leftPrint4, g, height - 6 * spanel, offset + 200, true );
+			GetPrintArea( leftPrint4, g, pageWidth - 6 * spanel, offset + 200, true );
 
 			g.DrawRectangle( Pens.Black, 10, paniere, wpanel - 20, 200 );
 
@@ -284,8 +278,8 @@ System.ComponentModel.IContainer components = null;
 			if ( p.Mail != "-" ) {
 				g.DrawString( p.Mail, this.Font, Brushes.Black, new PointF( 2 * spanel, paniere + 110 ) );
 			}
-			g.DrawRectangle( Pens.Black, height - wpanel, paniere, wpanel - 40, 200 );
-			CopyImageToOffset( Properties.Resources.Rep_note, memoryImage, height - wpanel + 2 * spanel, paniere + 5 );
+			g.DrawRectangle( Pens.Black, pageWidth - wpanel, paniere, wpanel - 40, 200 );
+			CopyImageToOffset( Properties.Resources.Rep_note, memoryImage, pageWidth - wpanel + 2 * spanel, paniere + 5 );
 
 			// The boxes end at 900, so the signature starts 50 below them, at 950.
 			paniere += 50;
@@ -293,11 +287,11 @@ System.ComponentModel.IContainer components = null;
 
 
 			CopyImageToOffset( Properties.Resources.Rep_Firma, memoryImage, spanel, paniere );
-			g.DrawLine( Pens.Black, new Point( 2 * spanel, paniere + 50 ), new Point( height - 4 * spanel, paniere + 50 ) );
+			g.DrawLine( Pens.Black, new Point( 2 * spanel, paniere + 50 ), new Point( pageWidth - 4 * spanel, paniere + 50 ) );
 
 			// The footer is anchored to the bottom of the page. It does not follow the content
 			// above it.
-			CopyImageToOffset( footer, memoryImage, 0, width - footer.Height );
+			CopyImageToOffset( footer, memoryImage, 0, pageLength - footer.Height );
 
 			// The PrintPage handler only draws memoryImage, so the whole page must be composed
 			// before this call. The handler never sets HasMorePages, so one page is printed.
