@@ -229,17 +229,15 @@ namespace WinBTP
             {
 
                 System.Net.Sockets.NetworkStream stream = bc.GetStream();
-                FastCom pp = new FastCom();
-                List<byte> st = new List<byte>();
-                // st starts with 2000 zero bytes. They stay at the front of the first print unless
-                // a DUMMYREQUEST or RESET clears st first.
-                byte[] nb = new byte[2000];
-                st.AddRange(nb);
-                List<byte> lt = new List<byte>();
-                List<byte> pt = new List<byte>();
-                // lt is the one-byte zero payload sent with the ACK for SAVEDATA; pt is the empty
-                // payload used for every other reply.
-                lt.Add(0);
+                FastCom fastCom = new FastCom();
+                List<byte> printData = new List<byte>();
+                // printData starts with 2000 zero bytes. They stay at the front of the first print
+                // unless a DUMMYREQUEST or RESET clears printData first.
+                printData.AddRange(new byte[2000]);
+                List<byte> ackPayload = new List<byte>();
+                List<byte> emptyPayload = new List<byte>();
+                // The ACK for SAVEDATA carries one zero byte; every other reply has no payload.
+                ackPayload.Add(0);
                 bool cnt = true;
                 while (cnt)
                 {
@@ -258,7 +256,7 @@ namespace WinBTP
                     if (isTimedOut(10, lastCommand))
                     {
                         lastCommand = DateTime.Now;
-                        if (!pp.Put_ComFast(stream, FastCom.CMDSERV_RESET, ref pt))
+                        if (!fastCom.Put_ComFast(stream, FastCom.CMDSERV_RESET, ref emptyPayload))
                         {
                             cnt = false;
                             ReportStatus(btConnectionStatus.Disconnected);
@@ -272,49 +270,49 @@ namespace WinBTP
                     if (bc.Available > 0)
                     {
 
-                        if (pp.Get_ComFast(stream))
+                        if (fastCom.Get_ComFast(stream))
                         {
                             lastCommand = DateTime.Now;
 
-                            switch (pp.Command)
+                            switch (fastCom.Command)
                             {
 
                                 // Echoed back with an empty payload, and any data collected so far
                                 // is discarded.
                                 case FastCom.CMDSERV_DUMMYREQUEST:
-                                    st.Clear();
-                                    pp.Put_ComFast(stream, FastCom.CMDSERV_DUMMYREQUEST, ref pt);
+                                    printData.Clear();
+                                    fastCom.Put_ComFast(stream, FastCom.CMDSERV_DUMMYREQUEST, ref emptyPayload);
                                     Console.WriteLine("Received");
                                     
                                     break;
                                 case FastCom.CMDSERV_RESET:
-                                    st.Clear();
+                                    printData.Clear();
                                     
                                     reply = true;
                                     break;
                                 // Blocks are appended, and data builds up across blocks until
                                 // SAVEDATA.
                                 case FastCom.CMDSERV_SENDBLOCK:
-                                    st.AddRange(pp.BuffRic.ToArray());
-                                    Console.WriteLine(st.Count);
+                                    printData.AddRange(fastCom.BuffRic.ToArray());
+                                    Console.WriteLine(printData.Count);
                                     
                                     reply = true;
                                     break;
-                                // Acknowledged with the one-byte payload before OnPrint runs. st
-                                // is cleared only when a handler exists and st is non-empty, so
-                                // with no subscriber the data keeps growing.
+                                // Acknowledged with the one-byte payload before OnPrint runs.
+                                // printData is cleared only when a handler exists and it is
+                                // non-empty, so with no subscriber the data keeps growing.
                                 case FastCom.CMDSERV_SAVEDATA:
                                     reply = false;
 
 
-                                    pp.Put_ComFast(stream, FastCom.ACK, ref lt);
+                                    fastCom.Put_ComFast(stream, FastCom.ACK, ref ackPayload);
 
                                     if (OnPrint != null)
                                     {
-                                        if (st.Count > 0)
+                                        if (printData.Count > 0)
                                         {
-                                            OnPrint(new clsBtConnectionPrintReceived(st.ToArray()));
-                                            st.Clear();
+                                            OnPrint(new clsBtConnectionPrintReceived(printData.ToArray()));
+                                            printData.Clear();
                                         }
                                     }
 
@@ -329,7 +327,7 @@ namespace WinBTP
                             if (reply)
                             {
                                 System.Threading.Thread.Sleep(10);
-                                pp.Put_ComFast(stream, FastCom.ACK, ref pt);
+                                fastCom.Put_ComFast(stream, FastCom.ACK, ref emptyPayload);
                             }
 
                         }

@@ -222,14 +222,14 @@ namespace WinBTP.Autoupdate
                 if (Convert.ToInt32(_dInfo.Index) > 0)
                 {
                     clsDiskWrapper wrapper = new clsDiskWrapper(_dInfo);
-                    Card Card = new Card(true);
+                    Card card = new Card(true);
                     // The card is cleared before the read, so a failed read leaves no card, and
                     // the licence step (which needs a card) is skipped.
                     _curCard = null;
-                    if (Card.ReadBinInfo(wrapper._driveIndex, true))
+                    if (card.ReadBinInfo(wrapper._driveIndex, true))
                     {
-                        Console.WriteLine(Card.device.Serial);
-                        _curCard = Card;
+                        Console.WriteLine(card.device.Serial);
+                        _curCard = card;
                         _check_licence = true;
                     }
                 }
