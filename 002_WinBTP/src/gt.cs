@@ -12,7 +12,7 @@ public class gt
 
     public static string getLng()
     {
-        return _lng.ToString();
+        return _lng;
     }
     public static void SetLanguage(string lng)
     {
